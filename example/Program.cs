@@ -24,8 +24,8 @@ public static class Level {
 		Make ("Bottom03", car.transform).AddComponent<Renderer> ();
 		Make ("Flames", car.transform);
 		crash.gameOverDialog = body.gameOverDialog = Make ("Game Over Dialog", null, false);
-		crash.gameCompleteDialog = body.gameCompleteDialog = Make ("Game Complete Dialog", null, false);
-		crash.checkPointText = body.checkPointText = Make ("CheckPointText", null, false);
+		crash.gameCompleteDialog = Make ("Game Complete Dialog", null, false);
+		crash.checkPointText = Make ("CheckPointText", null, false);
 		var cam = Make ("Main Camera");
 		cam.AddComponent<CamSmoothFollow> ().target = car.transform;
 		Make ("Splash", cam.transform, false);

@@ -55,7 +55,7 @@ public class CarCollisionDetection : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other){
 
-		if (other.transform.name.Equals ("FinishPoint")) {
+		if (other.transform.name.Equals ("FinishPoint") && !carDestroyed) {
 
 			// Freezing physics at the finish keeps the car from rolling on while the animation
 			// plays for 4 seconds.
@@ -72,6 +72,7 @@ public class CarCollisionDetection : MonoBehaviour {
 
 		// Water uses a shorter 1-second delay than a crash, and the camera stops following.
 		if (other.gameObject.name.Equals ("plain water")) {
+			carDestroyed = true;
 
 
 			((AudioSource)(GameObject.Find("Water Jump Sound").GetComponent (typeof(AudioSource)))).audio.Play();

@@ -1,5 +1,5 @@
 // A plain stand-in for the Unity engine, which is not here: only the members that the game's
-// scripts and the example call, each doing plain work.
+// scripts and the example call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,10 +10,9 @@ using System.Reflection;
 namespace UnityEngine;
 
 public class Object {
-	bool gone;
 	public virtual string name { get; set; }
 
-	public static implicit operator bool (Object o) => o != null && !o.gone;
+	public static implicit operator bool (Object o) => o != null;
 
 	public static Object Instantiate (Object o) {
 		var copy = o is GameObject ? new GameObject (o.name) : (Object)o.MemberwiseClone ();
@@ -21,10 +20,7 @@ public class Object {
 		return copy;
 	}
 
-	public static void Destroy (Object o) {
-		o.gone = true;
-		GameObject.scene.Remove (o as GameObject);
-	}
+	public static void Destroy (Object o) => GameObject.scene.Remove (o as GameObject);
 }
 
 public class GameObject : Object {

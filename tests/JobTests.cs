@@ -76,6 +76,8 @@ public class JobTests {
 		Assert.True (Shown ("Splash"));
 		AssertShownOnlyAfter (1, "Game Over Dialog");
 		Assert.Equal (Vector3.zero, cam.position);
+		Level.Meet ("Hurdle");
+		Assert.True (Shown ("Flames"));
 	}
 
 	[Fact]
@@ -109,10 +111,12 @@ public class JobTests {
 	[Theory]
 	[InlineData ("Hurdle", "Ground")]
 	[InlineData ("pCube10", "flip:pPlane8")]
-	public void SecondHitAfterWreckAddsNoExplosion (string first, string second) {
+	[InlineData ("Hurdle", "FinishPoint")]
+	public void LaterHitOrFinishAfterWreckDoesNothing (string first, string second) {
 		Level.Meet (first);
 		Level.Meet (second);
 		Level.Run (0.1f);
 		Assert.Single (GameObject.scene, g => g.name == "explosion(Clone)");
+		Assert.False (Shown ("Confetti"));
 	}
 }
