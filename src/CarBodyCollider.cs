@@ -47,9 +47,7 @@ public class CarBodyCollider : MonoBehaviour {
 				Transform car = GameObject.Find ("Bottom03").transform; 
 				// A fresh Diffuse material swaps the body's look to the destroyed texture;
 				// renderer.material gives this renderer its own instance.
-				Material material1 = new Material (Shader.Find ("Diffuse"));
-				
-				car.renderer.material = material1;
+				car.renderer.material = new Material (Shader.Find ("Diffuse"));
 				
 				car.renderer.material.mainTexture = Instantiate(Resources.Load ("Destroy", typeof(Texture))) as Texture;
 
@@ -85,9 +83,7 @@ public class CarBodyCollider : MonoBehaviour {
 			explosion.transform.SetParent (transform);
 
 			Transform car = GameObject.Find ("Bottom03").transform; 
-			Material material1 = new Material (Shader.Find ("Diffuse"));
-			
-			car.renderer.material = material1;
+			car.renderer.material = new Material (Shader.Find ("Diffuse"));
 			
 			car.renderer.material.mainTexture = Instantiate(Resources.Load ("Destroy", typeof(Texture))) as Texture;
 			

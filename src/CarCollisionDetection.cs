@@ -34,9 +34,7 @@ public class CarCollisionDetection : MonoBehaviour {
 				explosion.transform.SetParent (transform);
 
 				Transform car = GameObject.Find ("Bottom03").transform; 
-				Material material1 = new Material (Shader.Find ("Diffuse"));
-				
-				car.renderer.material = material1;
+				car.renderer.material = new Material (Shader.Find ("Diffuse"));
 				
 				car.renderer.material.mainTexture = Instantiate(Resources.Load ("Destroy", typeof(Texture))) as Texture;
 
