@@ -73,10 +73,10 @@ public class CarCollisionDetection : MonoBehaviour {
 			carDestroyed = true;
 
 
-			((AudioSource)(GameObject.Find("Water Jump Sound").GetComponent (typeof(AudioSource)))).audio.Play();
+			((AudioSource)GameObject.Find("Water Jump Sound").GetComponent (typeof(AudioSource))).Play();
 			
-			GameObject currentCam = (GameObject.Find ("Main Camera"));
-			( (CamSmoothFollow)(currentCam.GetComponent (typeof(CamSmoothFollow)))).gameOver = true;
+			GameObject currentCam = GameObject.Find ("Main Camera");
+			((CamSmoothFollow)currentCam.GetComponent (typeof(CamSmoothFollow))).gameOver = true;
 			
 			currentCam.transform.GetChild(0).gameObject.SetActive(true);
 			

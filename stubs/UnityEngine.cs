@@ -63,7 +63,6 @@ public class Component : Object {
 	public override string name { get => gameObject.name; set => gameObject.name = value; }
 	public Rigidbody rigidbody => (Rigidbody)gameObject.GetComponent (typeof (Rigidbody));
 	public Renderer renderer => (Renderer)gameObject.GetComponent (typeof (Renderer));
-	public AudioSource audio => (AudioSource)gameObject.GetComponent (typeof (AudioSource));
 }
 
 public class Behaviour : Component {

@@ -72,7 +72,7 @@ public class JobTests {
 	public void WaterSplashesAndStopsCameraThenGameOverAfter1s () {
 		var cam = GameObject.Find ("Main Camera").transform;
 		Level.Meet ("plain water");
-		Assert.True (GameObject.Find ("Water Jump Sound").transform.audio.isPlaying);
+		Assert.True (((AudioSource)GameObject.Find ("Water Jump Sound").GetComponent (typeof (AudioSource))).isPlaying);
 		Assert.True (Shown ("Splash"));
 		AssertShownOnlyAfter (1, "Game Over Dialog");
 		Assert.Equal (Vector3.zero, cam.position);
