@@ -21,7 +21,6 @@ public class CarBodyCollider : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		Vector3 fwd = transform.TransformDirection (Vector3.forward);
 		RaycastHit hit;
 
 		Debug.DrawRay (transform.position, transform.up * 0.1f);
