@@ -70,7 +70,8 @@ public class CarBodyCollider : MonoBehaviour {
 			// Zeroing the rotation and freezing all constraints pins the wreck upright in place
 			// before the effects play.
 			transform.localEulerAngles = Vector3.zero;
-			transform.rigidbody.constraints = RigidbodyConstraints.FreezeAll;			carDestroyed = true;
+			transform.rigidbody.constraints = RigidbodyConstraints.FreezeAll;
+			carDestroyed = true;
 			WheelCollider[] wheelColliders = gameObject.GetComponentsInChildren<WheelCollider> ();
 			foreach (WheelCollider wheelCollider in wheelColliders) {
 				wheelCollider.enabled = false;
